@@ -54,6 +54,8 @@ class EnemyController : MonoBehaviour {
         Players = GameManager.Players;
         // Viruses stay still until at least one controller is connected.
         if (PlayerControllers.Any(playerController => playerController.IsConnected)) {
+            // A target that has gone down is dropped, so that the nearest active player is chosen.
+            if (TargetPlayer != null && !TargetPlayer.gameObject.activeSelf) TargetPlayer = null;
             foreach (var Player in Players) {
                 if (Player.activeSelf) {
                     // Running CheckDistance against each active player in turn leaves the closest
@@ -61,8 +63,6 @@ class EnemyController : MonoBehaviour {
                     TargetPlayer = CheckDistance(Player.transform);
                 }
             }
-            // A target that later deactivates is kept and still chased, since only active players
-            // can replace it.
             if (TargetPlayer != null) {
                 transform.position = Vector3.MoveTowards(transform.position, TargetPlayer.position, MovementSpeed * Time.deltaTime);
             }

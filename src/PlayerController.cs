@@ -52,6 +52,8 @@ class PlayerController : MonoBehaviour {
 
         HandleMovement();
 
+        HandleRotationMovement();
+
         HandleAttack();
 
         // This compares squared speed with MaxVelocity, so the default of 10 caps speed near 3.16
@@ -120,11 +122,11 @@ class PlayerController : MonoBehaviour {
         // Total cooldown is 0.25 s: 0.125 s before spawning and 0.125 s after.
         CanAttack = false;
         yield return new WaitForSeconds(0.125f);
-        // Spawns 1.25 units ahead of the body and 0.75 up so it starts clear of the player's
-        // collider.
-        Vector3 position = transform.position + transform.forward * 1.25f;
+        // Spawns 1.25 units ahead of the body, the way the model faces, and 0.75 up so it starts clear
+        // of the player's collider.
+        Vector3 position = transform.position + PlayerModel.forward * 1.25f;
         position.y+= 0.75f;
-        var projectile = Instantiate(Projectile, position, transform.rotation);
+        var projectile = Instantiate(Projectile, position, PlayerModel.rotation);
         projectile.GetComponent<Rigidbody>().velocity = projectile.transform.forward * ProjectileSpeed;
         // The projectile is removed after 2 s if it has not hit a virus.
         Destroy(projectile, 2f);

@@ -48,11 +48,12 @@ public class JobTests {
     }
 
     [Fact]
-    public void HeldButtonFiresProjectilesThatLastTwoSeconds() {
-        Run("pad 1 A", "press joystick 1 button 0", "wait 0.1");
+    public void HeldButtonFiresProjectilesTheWayTheRightStickAims() {
+        Run("pad 1 A", "axis RotateHorizontalPlayer1 -1", "press joystick 1 button 0", "wait 0.1");
         Assert.Empty(Clones("Projectile"));
         Run("wait 0.1");
         var first = Assert.Single(Clones("Projectile"));
+        Assert.Equal(new Vector3(-10, 0, 0), first.GetComponent<Rigidbody>().velocity);
         Run("wait 0.3");
         Assert.Equal(2, Clones("Projectile").Count);
         Run("wait 1.6");
@@ -91,6 +92,8 @@ public class JobTests {
         Run("pad 1 A", "pad 3 C", "wait 0.8");
         Assert.False(Player(1).activeSelf);
         Assert.True(Player(3).activeSelf);
+        Run("wait 1");
+        Assert.False(Player(3).activeSelf);
     }
 
     [Fact]
