@@ -122,13 +122,16 @@ static class Program {
         var panel = new GameObject("GameOverPanel");
         panel.SetActive(false);
         GameManager.GameOverPanel = panel;
-        Child("Text", panel).AddComponent<Text>().gameObject.AddComponent<PlayerWinsText>();
+        var text = Child("Text", panel);
+        text.AddComponent<Text>();
+        text.AddComponent<PlayerWinsText>();
         var scenes = panel.AddComponent<BSceneManager>();
         var clicks = new Dictionary<string, Action> { ["Restart"] = GameManager.ResetGame, ["Play"] = () => scenes.GotoScene("Main"), ["Quit"] = scenes.Quit };
         foreach (var click in clicks) {
             var button = Child(click.Key, panel);
-            button.AddComponent<Button>().onClick = click.Value;
-            button.GetComponent<Button>().interactable = false;
+            var component = button.AddComponent<Button>();
+            component.onClick = click.Value;
+            component.interactable = false;
             button.AddComponent<EnableButton>();
         }
     }

@@ -17,7 +17,7 @@ namespace UnityEngine.UI {
 namespace UnityEngine.SceneManagement {
     public static class SceneManager {
         // The host registers each scene under its name, as code that builds it.
-        public static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+        public static Dictionary<string, Action> Scenes = new();
 
         public static void LoadScene(string sceneName) {
             if (!Scenes.TryGetValue(sceneName, out var build)) {
