@@ -68,6 +68,11 @@ class PlayerController : MonoBehaviour {
         }
     }
 
+    // Deactivating the player stops FireProjectile, so the cooldown that it would end is ended here.
+    private void OnDisable() {
+        CanAttack = true;
+    }
+
     private void OnCollisionEnter(Collision collision) {
         if (collision.transform.tag == "Player") {
             float force = collision.transform.GetComponent<Rigidbody>().velocity.sqrMagnitude * 50f;

@@ -120,7 +120,10 @@ public class GameObject {
 
     public T AddComponent<T>() where T : Component, new() => Attach(new T());
 
-    public void SetActive(bool value) => activeSelf = value;
+    public void SetActive(bool value) {
+        if (activeSelf && !value) foreach (var script in Components.OfType<MonoBehaviour>().Where(s => s.Started)) script.Send("OnDisable");
+        activeSelf = value;
+    }
 
     internal T Attach<T>(T component) where T : Component {
         component.gameObject = this;
@@ -262,7 +265,7 @@ public class MonoBehaviour : Component {
 }
 
 // The host steps the game one frame of 0.02 s of real time at a time. A script gets Awake, then Start,
-// on the first frame that its object is active in the scene.
+// on the first frame that its object is active in the scene, and OnDisable when its object is deactivated.
 public static class PlayerLoop {
     internal class Routine {
         internal MonoBehaviour Owner;

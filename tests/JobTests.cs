@@ -60,6 +60,10 @@ public class JobTests {
         Assert.Contains(first, GameObject.All);
         Run("wait 0.2");
         Assert.DoesNotContain(first, GameObject.All);
+        // A pad that drops during a shot's cooldown and comes back still fires.
+        var fired = Clones("Projectile");
+        Run("pad 2 B", "pad 1", "wait 0.1", "pad 1 A", "wait 0.4");
+        Assert.NotEmpty(Clones("Projectile").Except(fired));
     }
 
     [Fact]
