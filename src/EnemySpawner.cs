@@ -25,9 +25,9 @@ public class EnemySpawner : MonoBehaviour {
 
     void timerEnded() {
         // The int overload of Random.Range excludes the maximum, so the index is always valid;
-        // rounding has no effect. An empty list throws.
-        int indexOfSpawnPoint = Mathf.RoundToInt(Random.Range(0, SpawnPoints.Count));
-        int indexofVirus = Mathf.RoundToInt(Random.Range(0, Viruses.Count));
+        // an empty list throws.
+        int indexOfSpawnPoint = Random.Range(0, SpawnPoints.Count);
+        int indexofVirus = Random.Range(0, Viruses.Count);
 
         // A virus is only spawned if nothing lies within 1 unit of the point, so occupied points
         // skip this turn.

@@ -57,10 +57,6 @@ public struct Color { }
 
 public class AudioClip { }
 
-public static class Mathf {
-    public static int RoundToInt(float f) => (int)MathF.Round(f);
-}
-
 public static class Random {
     static readonly System.Random Source = new();
 
